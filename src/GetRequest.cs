@@ -1,0 +1,18 @@
+using System.Net.Sockets;
+
+namespace sheep.src
+{
+    public class GetRequest : Request
+    {
+        public static int OP_CODE;
+
+        public GetRequest(int[] channelAddresses) : base(OP_CODE)
+        {
+            WriteShort((short)channelAddresses.Length);
+            for (int i = 0; i < channelAddresses.Length; i++)
+            {
+                WriteInt(channelAddresses[i]);
+            }
+        }
+    }
+}

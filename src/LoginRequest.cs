@@ -1,0 +1,19 @@
+namespace sheep.src
+{
+    public class LoginRequest : Request
+    {
+        public static int OP_CODE = 0x09;
+
+        public static int MODE = 0x07;
+
+        public LoginRequest(string username, string password) : base(OP_CODE)
+        {
+            WriteByte(OP_CODE);
+            WriteByte(MODE);
+            WriteByte((byte)username.Length);
+            WriteByte((byte)password.Length);
+            WriteString(username);
+            WriteString(password);
+        }
+    }
+}
