@@ -81,6 +81,8 @@ namespace sheep.src
             {
                 socket.Shutdown(SocketShutdown.Both);
                 socket.Close();
+                socket = null;
+                loggedIn = false;
                 EvaluationControl.rackInfoMap.Clear();
                 EvaluationControl.evaluatorStatusLabel = "System/Transmitter Evaluation Ready to Start";
                 EvaluationControl.evaluatorButtonLabel = "Evaluate System/Transmitter";

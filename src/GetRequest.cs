@@ -4,7 +4,7 @@ namespace sheep.src
 {
     public class GetRequest : Request
     {
-        public static int OP_CODE;
+        public static int OP_CODE = 0x01;
 
         public GetRequest(int[] channelAddresses) : base(OP_CODE)
         {
