@@ -106,15 +106,15 @@ namespace sheep.Tests
         public void LogoutResetsTheEvaluatorAndTheConnection()
         {
             LogIn(TwoRacks());
-            EvaluationControl.rackInfoMap[1] = new RackInfo();
-            EvaluationControl.evaluatorStatusLabel = "1 rack(s) evaluated";
-            EvaluationControl.evaluatorButtonLabel = "Evaluate Again";
+            EvaluationControl.Evaluate();
 
             Application.Logout();
 
             Assert.Empty(EvaluationControl.rackInfoMap);
             Assert.Equal("System/Transmitter Evaluation Ready to Start", EvaluationControl.evaluatorStatusLabel);
             Assert.Equal("Evaluate System/Transmitter", EvaluationControl.evaluatorButtonLabel);
+            Assert.Empty(ProgressControl.GetRackEvaluatorProgressLog());
+            Assert.Empty(ProgressControl.GetRackEvaluatorProgressFullLog());
             Assert.False(Application.IsConnected());
             Assert.False(Application.IsLoggedIn());
         }
