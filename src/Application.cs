@@ -40,8 +40,17 @@ namespace sheep.src
 
         public static void Connect(string host, int port)
         {
+            Disconnect();
             socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-            socket.Connect(host, port);
+            try
+            {
+                socket.Connect(host, port);
+            }
+            catch (Exception)
+            {
+                Disconnect();
+                throw;
+            }
         }
 
         public static void Disconnect()
@@ -50,6 +59,7 @@ namespace sheep.src
             {
                 socket.Close();
                 socket = null;
+                loggedIn = false;
             }
         }
 

@@ -17,9 +17,9 @@ namespace sheep.src
                 throw new InvalidOperationException("START_BYTE not found.");
             }
             
-            if (startMessageIndex + 5 > received)
+            while (startMessageIndex + 5 > received)
             {
-                throw new InvalidOperationException("Insufficient data after START_BYTE.");
+                received = ReceiveMore(socket, data, received, "Insufficient data after START_BYTE.");
             }
 
             int messageLength = BitConverter.ToInt32(data, startMessageIndex + 1);
@@ -29,9 +29,9 @@ namespace sheep.src
                 throw new InvalidOperationException("Invalid message length.");
             }
 
-            if (messageLength >= received - (startMessageIndex + 5))
+            while (messageLength >= received - (startMessageIndex + 5))
             {
-                throw new InvalidOperationException("Insufficient data for the full message.");
+                received = ReceiveMore(socket, data, received, "Insufficient data for the full message.");
             }
 
             int[] messageBytes = new int[messageLength];
@@ -62,6 +62,17 @@ namespace sheep.src
                 default:
                     return null;
             }
+        }
+
+        // Receives the rest of a message that arrived in several segments; throws with the error if none comes.
+        private static int ReceiveMore(Socket socket, byte[] data, int received, string error)
+        {
+            int more = socket.Receive(data, received, data.Length - received, SocketFlags.None);
+            if (more == 0)
+            {
+                throw new InvalidOperationException(error);
+            }
+            return received + more;
         }
 
         public static int ReadInt(int[] bytes, int start)

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
 using sheep.src;
 using sheep.src.Control;
 using sheep.stubs.Transmitter;
@@ -48,7 +50,14 @@ namespace sheep.Tests
             Application.Connect("127.0.0.1", port);
             Assert.True(Application.Login(USERNAME, stuffedPassword));
             Assert.True(Application.IsLoggedIn());
-            Application.Logout();
+
+            TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            int closedPort = ((IPEndPoint)closed.LocalEndpoint).Port;
+            closed.Stop();
+            Assert.Throws<SocketException>(() => Application.Connect("127.0.0.1", closedPort));
+            Assert.False(Application.IsConnected());
+            Assert.False(Application.IsLoggedIn());
         }
 
         [Fact]
