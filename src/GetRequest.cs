@@ -8,7 +8,7 @@ namespace sheep.src
 
         public GetRequest(int[] channelAddresses) : base(OP_CODE)
         {
-            WriteShort((short)channelAddresses.Length);
+            WriteShort(channelAddresses.Length);
             for (int i = 0; i < channelAddresses.Length; i++)
             {
                 WriteInt(channelAddresses[i]);

@@ -10,8 +10,8 @@ namespace sheep.src
         {
             WriteByte(OP_CODE);
             WriteByte(MODE);
-            WriteByte((byte)username.Length);
-            WriteByte((byte)password.Length);
+            WriteByte(username.Length);
+            WriteByte(password.Length);
             WriteString(username);
             WriteString(password);
         }

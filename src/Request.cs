@@ -68,18 +68,18 @@ namespace sheep.src
         {
             if (b >= Message.STUFF_BYTE)
             {
-                packedBytes[packedLength++] = (Message.STUFF_BYTE);
-                packedBytes[packedLength++] = ((byte)(b - (Message.STUFF_BYTE)));
+                packedBytes[packedLength++] = Message.STUFF_BYTE;
+                packedBytes[packedLength++] = (byte)(b - Message.STUFF_BYTE);
             }
             else
             {
-                packedBytes[packedLength++] = ((byte)b);
+                packedBytes[packedLength++] = (byte)b;
             }
         }
 
         protected void WriteByte(int b)
         {
-            bytes[length++] = ((byte)b);
+            bytes[length++] = (byte)b;
         }
 
         protected void WriteString(string s)
