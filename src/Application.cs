@@ -295,8 +295,7 @@ namespace sheep.src
             {
                 int channelAddress = Convert.ToInt32(RACK_CACHE_ADDRESS_MAP[rackNum] + RACK_IN_BOOTLOADER_MODE_CHANNEL_POSTFIX, 16);
 				int length = 4;
-				int value = ENTER_BOOTLOADER_MODE_VALUE;
-				Response response = SetChannelValue(channelAddress, length, value);
+				Response response = SetChannelValue(channelAddress, length, ENTER_BOOTLOADER_MODE_VALUE);
 				if (response is ErrorResponse)
 				{
 					return false;
@@ -320,8 +319,7 @@ namespace sheep.src
             {
                 int channelAddress = Convert.ToInt32(RACK_CACHE_ADDRESS_MAP[rackNum] + RACK_IN_BOOTLOADER_MODE_CHANNEL_POSTFIX, 16);
                 int length = 4;
-                int value = LEAVE_BOOTLOADER_MODE_VALUE;
-                Response response = SetChannelValue(channelAddress, length, value);
+                Response response = SetChannelValue(channelAddress, length, LEAVE_BOOTLOADER_MODE_VALUE);
                 if (response is ErrorResponse)
                 {
                     return false;
