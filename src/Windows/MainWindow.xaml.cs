@@ -13,7 +13,7 @@ namespace sheep.src.Windows
         public MainWindow()
         {
             InitializeComponent();
-            _mainWindow.Navigate(new MainPage());
+            _mainFrame.Navigate(new MainPage());
         }
     }
 }
